@@ -1,0 +1,301 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using eBilling_Details.Settings;
+using Microsoft.Extensions.Options;
+using eBilling_Details.Models;
+using System;
+using System.Collections.Generic;
+
+namespace eBilling_Details.Areas.CommonPages.Controllers
+{
+    [Area("CommonPages")]
+    public class OrderController : Controller
+    {
+        private readonly string strDBConnection;
+
+        public OrderController(IOptions<AppCustomSettings> AppSet)
+        {
+            AppCustomSettings appSettings = AppSet.Value;
+
+            strDBConnection = appSettings.DBConnectionStrings;
+        }
+        public IActionResult Index()
+        {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Redirect("/Home");
+
+            ViewData["NameDTLS"] = HttpContext.Session.GetString("Name");
+            ViewData["RoleDTLS"] = HttpContext.Session.GetString("RoleName");
+            return View();
+        }
+        public IActionResult ProcessOrder()
+        {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Redirect("/Home");
+
+            ViewData["NameDTLS"] = HttpContext.Session.GetString("Name");
+            ViewData["RoleDTLS"] = HttpContext.Session.GetString("RoleName");
+            return View();
+        }
+        public IActionResult PrintOrder()
+        {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Redirect("/Home");
+
+            ViewData["NameDTLS"] = HttpContext.Session.GetString("Name");
+            ViewData["RoleDTLS"] = HttpContext.Session.GetString("RoleName");
+            
+            return View();
+        }
+
+        public ActionResult pageLoadgetCountdtls()
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            try
+            {
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
+
+                objList = objOrderDetails.getOrderCountDownDetails();
+
+                response = "Done" + objOrderDetails.strErrorMessage;
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, Countdtls = objList != null && objList.Count > 0 ? objList[0] : null };
+            return Ok(result);
+        }
+        public ActionResult getOrderDetails(string struripath)
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            List<object> prodList = new List<object>();
+            try
+            {
+                string strOrderid = struripath.Substring(struripath.LastIndexOf("/") + 1);
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
+
+                objList = objOrderDetails.getOrderDetailsFromOrderID(strOrderid);
+
+                prodList = objOrderDetails.getProductListFromOrderID(strOrderid);
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, productlist = prodList, OrderDtlsList = objList != null && objList.Count > 0 ? objList[0] : null };
+            return Ok(result);
+        }
+
+        public ActionResult pageLoadOrderlst()
+        {
+            string response = string.Empty;
+            List<object> objOrList = new List<object>();
+            try
+            {
+                var objOrderDetails = new MiscellaneousBL(strDBConnection);
+
+                objOrList = objOrderDetails.getOrderStatusList(1);
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, OrderStatuslist = objOrList };
+            return Ok(result);
+        }
+
+        public ActionResult pageLoadDelivaryDetails()
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            try
+            {
+                var objMiscBL = new MiscellaneousBL(strDBConnection);
+
+                objList = objMiscBL.getDelivarySlotList();
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, DelSlotList = objList };
+            return Ok(result);
+        }
+
+        public ActionResult pageLoadDelivaryBoyDetails()
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            try
+            {
+                var objApiBL = new MiscellaneousBL(strDBConnection);
+
+                objList = objApiBL.getDelivaryBoyList();
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, DelBoyList = objList };
+            return Ok(result);
+        }
+
+        public ActionResult populateorderlist(int intorderstatusid)
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            try
+            {
+                var objApiBL = new OrderDetailsBL(strDBConnection);
+
+                objList = objApiBL.getOrderListFromStatusID(intorderstatusid);
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, Orderlist = objList };
+            return Ok(result);
+        }
+
+        public ActionResult removeorderdtls(long orderiddtls, int intorderstatusid)
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            try
+            {
+                var objApiBL = new OrderDetailsBL(strDBConnection);
+                objApiBL.RemoveOrderDetailsFromOrderID(orderiddtls);
+                objList = objApiBL.getOrderListFromStatusID(intorderstatusid);
+                response = "Done";
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, Orderlist = objList };
+            return Ok(result);
+        }
+        public ActionResult pageLoadProcessOrderdtls(string struripath)
+        {
+            string response = string.Empty;
+            List<object> objList = new List<object>();
+            List<object> objstatus = new List<object>();
+            try
+            {
+                string strOrderid = struripath.Substring(struripath.LastIndexOf("/") + 1);
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
+                objList = objOrderDetails.getOrderDetailsFromOrderID(strOrderid);
+
+                var objMiscBL = new MiscellaneousBL(strDBConnection);
+
+                objstatus = objMiscBL.getOrderStatusList(2);
+                response = "Done - " + objOrderDetails.strErrorMessage;
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+
+            var result = new { Message = response, OrderDtlsList = objList != null && objList.Count > 0 ? objList[0] : null, statuslist = objstatus };
+            return Ok(result);
+        }
+
+        [HttpPost]
+        public ActionResult populatesearchorderlist([FromBody] OrderSearch objorders)
+        {
+            List<object> objList = new List<object>();
+            string response = "Error";
+            try
+            {
+                var objApiBL = new OrderDetailsBL(strDBConnection);
+
+                objList = objApiBL.getOrderListFromStatusID(objorders);
+                response = "Done -  - "+objorders.custmobile + " - " + objorders.orderstatus;
+            }
+            catch (Exception ex)
+            {
+                response = ex.Message.ToString();
+                ErrorLogging objErrorLogging = new ErrorLogging();
+                objErrorLogging.insertErrorDetails(new ErrorDetails()
+                {
+                    dtErrorTime = DateTime.Now,
+                    strErrorOriginalDetails = ex.Message,
+                    strErrorFunctionName = "public JsonResult GetMenuList()"
+                });
+            }
+            var result = new { Message = response, Orderlist = objList };
+            return Ok(result);
+        }
+
+        [ResponseCache(Duration = 0, Location = ResponseCacheLocation.None, NoStore = true)]
+        public IActionResult Error()
+        {
+            return View(new eBilling_Details.Models.ErrorViewModel { RequestId = System.Diagnostics.Activity.Current?.Id ?? HttpContext.TraceIdentifier });
+        }
+    }
+}
