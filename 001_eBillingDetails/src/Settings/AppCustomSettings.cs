@@ -1,0 +1,7 @@
+namespace eBilling_Details.Settings
+{
+    public class AppCustomSettings
+    {
+        public string DBConnectionStrings { get; set; }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Xunit;
+
+namespace eBilling_Details.Tests
+{
+    [Collection("app")]
+    public class LoginTests
+    {
+        private readonly WebApplicationFactory<Program> factory;
+
+        public LoginTests(WebApplicationFactory<Program> factory)
+        {
+            this.factory = factory;
+        }
+
+        [Theory]
+        [InlineData("cashier", "/Cashier/Home")]
+        [InlineData("admin", "/CommonPages/Order")]
+        public async Task SeededUserLandsOnThePageOfTheRole(string strUserName, string strPage)
+        {
+            HttpClient client = AppClient.NewClient(factory);
+            HttpResponseMessage response = await AppClient.Login(client, strUserName);
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal(strPage, response.Headers.Location.OriginalString);
+            Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(strPage)).StatusCode);
+        }
+
+        [Theory]
+        [InlineData("nobody", "Invalid user name")]
+        [InlineData("olduser", "not active")]
+        public async Task UnknownOrInactiveUserStaysOnTheForm(string strUserName, string strMessage)
+        {
+            HttpClient client = AppClient.NewClient(factory);
+            HttpResponseMessage response = await AppClient.Login(client, strUserName);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Contains(strMessage, await response.Content.ReadAsStringAsync());
+            Assert.Equal("/Home", (await client.GetAsync("/CommonPages/Order")).Headers.Location.OriginalString);
+        }
+
+        [Theory]
+        [InlineData("/CommonPages/Order")]
+        [InlineData("/Cashier/Home")]
+        public async Task PageWithoutSessionGoesToLogin(string strPage)
+        {
+            HttpResponseMessage response = await AppClient.NewClient(factory).GetAsync(strPage);
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal("/Home", response.Headers.Location.OriginalString);
+        }
+    }
+}
