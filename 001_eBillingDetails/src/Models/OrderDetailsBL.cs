@@ -275,7 +275,7 @@ namespace eBilling_Details.Models
                             ProductCode = dr["ProductCode"].ToString(),
                             net_amount = dr["net_amount"].ToString(),
                             qty = dr["qty"].ToString(),
-                            rate = Convert.ToInt32(dr["net_amount"]) / Convert.ToInt32(dr["qty"])
+                            rate = Math.Round(Convert.ToDecimal(dr["net_amount"]) / Convert.ToInt32(dr["qty"]), 2)
                         };
                         lstProjects.Add(dataObjs);
 
@@ -379,12 +379,12 @@ namespace eBilling_Details.Models
                             ProductName = dr["ProductName"].ToString(),
                             HsnCode = dr["HsnCode"].ToString(),
                             ProductCode = dr["ProductCode"].ToString(),
-                            net_amount = Convert.ToInt32(dr["net_amount"]) * Convert.ToInt32(dr["qty"]),
+                            net_amount = Convert.ToDecimal(dr["net_amount"]),
                             qty = dr["qty"].ToString(),
                             BaseValue = dr["BaseValue"].ToString(),
                             CgstAmount = dr["CgstAmount"].ToString(),
                             SgstAmount = dr["SgstAmount"].ToString(),
-                            rate = Convert.ToInt32(dr["net_amount"]) / Convert.ToInt32(dr["qty"])
+                            rate = Math.Round(Convert.ToDecimal(dr["net_amount"]) / Convert.ToInt32(dr["qty"]), 2)
                         };
                         lstProjects.Add(dataObjs);
                         objOrderValue.qty += Convert.ToInt32(dr["qty"]);
