@@ -341,7 +341,7 @@ CALL sp_AddtoCart_OneProduct_main(1, '1', '1001', 2, 1);
 CALL sp_AddtoCart_OneProduct_main(3, '1', '1001', 3, 1);
 CALL sp_AddtoCart_OneProduct_main(2, '2', '1002', 1, 1);
 CALL sp_AddtoCart_OneProduct_main(4, '3', '1003', 1, 1);
-CALL sp_AddtoCart_OneProduct_main(1, '2', '1004', 1, 1);
+CALL sp_AddtoCart_OneProduct_main(1, '2', '1004', 2, 1);
 CALL sp_AddtoCart_OneProduct_main(3, '3', '1005', 2, 1);
 UPDATE weldalia_weborder SET payment_name = 'Online', payment_code = 'TXN_SUCCESS', paymentid = CONCAT('PAY', order_id) WHERE order_id IN ('1001', '1003', '1004');
 UPDATE weldalia_weborder SET payment_name = 'Cash on Delivery', payment_code = 'COD' WHERE order_id IN ('1002', '1005');

@@ -7,15 +7,8 @@ using Xunit;
 namespace eBilling_Details.Tests
 {
     [Collection("app")]
-    public class LoginTests
+    public class LoginTests(WebApplicationFactory<Program> factory)
     {
-        private readonly WebApplicationFactory<Program> factory;
-
-        public LoginTests(WebApplicationFactory<Program> factory)
-        {
-            this.factory = factory;
-        }
-
         [Theory]
         [InlineData("cashier", "/Cashier/Home")]
         [InlineData("admin", "/CommonPages/Order")]

@@ -26,6 +26,7 @@ app.controller('OrderListCtrl', function ($scope, $http, $filter) {
         var objS = angular.copy($scope.objsearch);
         objS.orderdate = objS.orderdate ? $filter('date')(objS.orderdate, 'yyyy-MM-dd') : '';
         ['orderid', 'orderstatus', 'custid', 'custname', 'custmobile'].forEach(function (strKey) { objS[strKey] = objS[strKey] ? String(objS[strKey]) : ''; });
+        $scope.intorderstatusid = null;
         $http.post('/CommonPages/Order/populatesearchorderlist', objS).then(function (res) {
             $scope.Orderlist = res.data.Orderlist || [];
         });
