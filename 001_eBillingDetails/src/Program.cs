@@ -19,11 +19,7 @@ if (!app.Environment.IsDevelopment())
     app.UseExceptionHandler("/Home/Error");
 }
 app.UseStaticFiles();
-string strLibPath = Path.Combine(app.Environment.ContentRootPath, "node_modules");
-if (Directory.Exists(strLibPath))
-{
-    app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(strLibPath), RequestPath = "/lib" });
-}
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.Combine(app.Environment.ContentRootPath, "node_modules")), RequestPath = "/lib" });
 app.UseRouting();
 app.UseSession();
 

@@ -37,7 +37,7 @@ namespace DAL_Details
         {
             MySqlParameter objPara = objCommand.Parameters.Add(strName, MySqlDbType.VarChar, intSize);
             objPara.Value = strValue;
-            objPara.Direction = objDirection == QueryParameterDirection.Output ? ParameterDirection.Output : objDirection == QueryParameterDirection.Return ? ParameterDirection.ReturnValue : ParameterDirection.Input;
+            objPara.Direction = objDirection == QueryParameterDirection.Output ? ParameterDirection.Output : ParameterDirection.Input;
         }
 
         public DataTable GetTable()

@@ -17,8 +17,7 @@ CREATE TABLE weldalia_admin (
 CREATE TABLE weldalia_customer (
     id INT AUTO_INCREMENT PRIMARY KEY,
     name VARCHAR(150) NOT NULL,
-    mobile VARCHAR(20) NOT NULL,
-    created_at DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+    mobile VARCHAR(20) NOT NULL
 );
 
 CREATE TABLE weldalia_customer_address (
@@ -253,9 +252,7 @@ BEGIN
     SELECT d.product_id, p.ProductName, p.ProductCode, d.qty, d.net_amount, d.BaseValue, d.CgstAmount, d.SgstAmount, d.IgstAmount
     FROM weldalia_weborder_details d JOIN weldalia_productdb p ON p.id = d.product_id
     WHERE d.order_id = intOrderID ORDER BY d.id;
-    SELECT IFNULL(SUM(BaseValue), 0) AS BaseValue, IFNULL(SUM(CgstAmount), 0) AS CgstAmount, IFNULL(SUM(SgstAmount), 0) AS SgstAmount,
-           IFNULL(SUM(IgstAmount), 0) AS IgstAmount, IFNULL(SUM(net_amount), 0) AS net_amount
-    FROM weldalia_weborder_details WHERE order_id = intOrderID;
+    SELECT IFNULL(SUM(net_amount), 0) AS net_amount FROM weldalia_weborder_details WHERE order_id = intOrderID;
 END$$
 
 CREATE PROCEDURE sp_UpdatePsudoProductStock(IN intProductID BIGINT, IN intQty BIGINT, IN intOrderID VARCHAR(200), IN intRemoved BIGINT)

@@ -38,7 +38,6 @@ namespace eBilling_Details.Models
 
         public List<object> getCustomerlst(string strName, string strMobile)
         {
-            List<object> lstProjects = new List<object>();
             try
             {
                 strQuery = "select id,name,mobile from weldalia_customer";
@@ -50,11 +49,7 @@ namespace eBilling_Details.Models
                     objprocExec.AddVarcharPara("@Mobile", 20, strMobile);
                     dt = objprocExec.GetTable();
                 }
-                foreach (DataRow dr in dt.Rows)
-                {
-                    lstProjects.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
-                }
-                return lstProjects;
+                return getCustomerRows(dt);
             }
             catch (Exception ex)
             {
@@ -65,7 +60,6 @@ namespace eBilling_Details.Models
 
         public List<object> getCustomerdtls(int intCustomerID)
         {
-            List<object> lstProjects = new List<object>();
             try
             {
                 strQuery = "select id,name,mobile from weldalia_customer where id = @CustomerID";
@@ -75,11 +69,7 @@ namespace eBilling_Details.Models
                     objprocExec.AddIntegerPara("@CustomerID", intCustomerID);
                     dt = objprocExec.GetTable();
                 }
-                foreach (DataRow dr in dt.Rows)
-                {
-                    lstProjects.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
-                }
-                return lstProjects;
+                return getCustomerRows(dt);
             }
             catch (Exception ex)
             {
@@ -183,6 +173,16 @@ namespace eBilling_Details.Models
                 strErrorMessage = ex.Message;
                 return string.Empty;
             }
+        }
+
+        private List<object> getCustomerRows(DataTable dt)
+        {
+            List<object> lstProjects = new List<object>();
+            foreach (DataRow dr in dt.Rows)
+            {
+                lstProjects.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
+            }
+            return lstProjects;
         }
 
         private DataTable getAddressTable(string strCustomerID, bool blnDefaultOnly)

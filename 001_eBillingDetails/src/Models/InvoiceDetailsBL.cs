@@ -69,13 +69,7 @@ namespace eBilling_Details.Models
             {
                 strQuery = "select w.*,c.name,c.mobile,a.fname from weldalia_weborder w join weldalia_customer c on c.id = w.customer_id";
                 strQuery += " left join weldalia_admin a on a.id = w.invoice_by where w.order_id = @strOrderID and w.invoice_no is not null";
-                DataTable dt = new DataTable();
-                using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute(strQuery, true, strConnectionString))
-                {
-                    objprocExec.AddVarcharPara("@strOrderID", 200, strOrderID);
-                    dt = objprocExec.GetTable();
-                }
-                foreach (DataRow dr in dt.Rows)
+                foreach (DataRow dr in getOrderTable(strQuery, strOrderID).Rows)
                 {
                     lstProjects.Add(new
                     {
@@ -111,15 +105,9 @@ namespace eBilling_Details.Models
             List<object> lstProjects = new List<object>();
             try
             {
-                strQuery = "select p.ProductName,p.HsnCode,p.ProductCode,d.qty,d.BaseValue,d.CgstAmount,d.SgstAmount,d.IgstAmount,d.net_amount";
+                strQuery = "select p.ProductName,p.HsnCode,p.ProductCode,d.qty,d.net_amount";
                 strQuery += " from weldalia_weborder_details d join weldalia_productdb p on p.id = d.product_id where d.order_id = @strOrderID order by d.id";
-                DataTable dt = new DataTable();
-                using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute(strQuery, true, strConnectionString))
-                {
-                    objprocExec.AddVarcharPara("@strOrderID", 200, strOrderID);
-                    dt = objprocExec.GetTable();
-                }
-                foreach (DataRow dr in dt.Rows)
+                foreach (DataRow dr in getOrderTable(strQuery, strOrderID).Rows)
                 {
                     lstProjects.Add(new
                     {
@@ -127,10 +115,6 @@ namespace eBilling_Details.Models
                         HsnCode = dr["HsnCode"].ToString(),
                         ProductCode = dr["ProductCode"].ToString(),
                         qty = dr["qty"].ToString(),
-                        BaseValue = dr["BaseValue"].ToString(),
-                        CgstAmount = dr["CgstAmount"].ToString(),
-                        SgstAmount = dr["SgstAmount"].ToString(),
-                        IgstAmount = dr["IgstAmount"].ToString(),
                         rate = Math.Round(Convert.ToDecimal(dr["net_amount"]) / Convert.ToInt32(dr["qty"]), 2),
                         net_amount = dr["net_amount"].ToString()
                     });
@@ -141,6 +125,15 @@ namespace eBilling_Details.Models
             {
                 strErrorMessage = ex.Message;
                 return null;
+            }
+        }
+
+        private DataTable getOrderTable(string strQueryText, string strOrderID)
+        {
+            using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute(strQueryText, true, strConnectionString))
+            {
+                objprocExec.AddVarcharPara("@strOrderID", 200, strOrderID);
+                return objprocExec.GetTable();
             }
         }
     }
