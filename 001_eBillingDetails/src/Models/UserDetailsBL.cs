@@ -65,7 +65,7 @@ namespace eBilling_Details.Models
             decimal roundOfValue = 0.00M;
             if (decimal.TryParse(Val.ToString(), out ResultValAsPerServer))
             {
-                ResultValAsPerServer = Math.Round(ResultValAsPerServer);
+                ResultValAsPerServer = Math.Round(ResultValAsPerServer, MidpointRounding.AwayFromZero);
                 if(ResultValAsPerServer> Val)
                 roundOfValue = ResultValAsPerServer - Val;
                 else
