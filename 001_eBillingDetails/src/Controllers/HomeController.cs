@@ -35,7 +35,7 @@ namespace eBilling_Details.Controllers
                 if (objUser == null)
                     strError = objUserBL.strErrorMessage;
                 else if (objUser.id == 0)
-                    strError = "Invalid user name";
+                    strError = "Invalid user name or password";
                 else if (objUser.IsActive == false)
                     strError = "This user is not active";
                 else

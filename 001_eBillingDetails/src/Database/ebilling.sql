@@ -8,6 +8,7 @@ CREATE TABLE weldalia_designation (
 CREATE TABLE weldalia_admin (
     id INT AUTO_INCREMENT PRIMARY KEY,
     uname VARCHAR(150) NOT NULL UNIQUE,
+    upass CHAR(64) NOT NULL,
     email VARCHAR(150),
     fname VARCHAR(150) NOT NULL,
     adm_type INT NOT NULL,
@@ -301,10 +302,10 @@ DELIMITER ;
 
 INSERT INTO weldalia_designation (id, designation_title) VALUES (1, 'Administrator'), (2, 'Manager'), (3, 'Cashier');
 
-INSERT INTO weldalia_admin (uname, email, fname, adm_type, adm_stat) VALUES
-    ('admin', 'admin@example.com', 'Asha Admin', 1, 1),
-    ('cashier', 'cashier@example.com', 'Ravi Cashier', 3, 1),
-    ('olduser', 'olduser@example.com', 'Old User', 3, 0);
+INSERT INTO weldalia_admin (uname, upass, email, fname, adm_type, adm_stat) VALUES
+    ('admin', SHA2('admin123', 256), 'admin@example.com', 'Asha Admin', 1, 1),
+    ('cashier', SHA2('cashier123', 256), 'cashier@example.com', 'Ravi Cashier', 3, 1),
+    ('olduser', SHA2('olduser123', 256), 'olduser@example.com', 'Old User', 3, 0);
 
 INSERT INTO weldalia_orderstatus (id, status_name, status_group) VALUES
     (1, 'New Order', 1), (2, 'Processing', 2), (3, 'Dispatched', 2), (4, 'Delivered', 2);

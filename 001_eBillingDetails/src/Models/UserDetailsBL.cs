@@ -22,13 +22,14 @@ namespace eBilling_Details.Models
             {
                 strQuery = "select t1.id,uname,email,fname,adm_stat,t2.id as RoleID,designation_title";
                 strQuery += " from weldalia_admin t1,weldalia_designation t2";
-                strQuery += " where t1.adm_type=t2.id and t1.uname = @UserName";
+                strQuery += " where t1.adm_type=t2.id and t1.uname = @UserName and t1.upass = SHA2(@UserPWD, 256)";
 
                 DataTable dt = new DataTable();
 
                 using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute(strQuery, true, strConnectionString))
                 {
                     objprocExec.AddVarcharPara("@UserName", 150, strUserName);
+                    objprocExec.AddVarcharPara("@UserPWD", 150, strUserPWD);
                     dt = objprocExec.GetTable();
                 }
                 if (dt != null && dt.Rows.Count > 0)

@@ -18,9 +18,10 @@ namespace eBilling_Details.Tests
             return factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
         }
 
-        public static async Task<HttpResponseMessage> Login(HttpClient client, string strUserName)
+        // Each seeded user's password is its user name followed by 123.
+        public static async Task<HttpResponseMessage> Login(HttpClient client, string strUserName, string strPassword = null)
         {
-            return await client.PostAsync("/Home", new FormUrlEncodedContent(new Dictionary<string, string> { ["strUserName"] = strUserName, ["strPassword"] = "secret" }));
+            return await client.PostAsync("/Home", new FormUrlEncodedContent(new Dictionary<string, string> { ["strUserName"] = strUserName, ["strPassword"] = strPassword ?? strUserName + "123" }));
         }
 
         public static async Task<HttpClient> LoggedIn(WebApplicationFactory<Program> factory, string strUserName)

@@ -23,7 +23,7 @@ namespace eBilling_Details.Tests
         {
             HttpClient client = await AppClient.LoggedIn(factory, "cashier");
             string strMobile = DateTime.Now.Ticks.ToString().Substring(8);
-            Assert.Equal("Done", (await AppClient.GetJson(client, B + "addcustomerlst?strName=Counter%20Buyer&strMobile=" + strMobile)).GetProperty("strError").GetString());
+            Assert.Equal("Done", (await AppClient.PostJson(client, B + "addcustomerlst?strName=Counter%20Buyer&strMobile=" + strMobile, null)).GetProperty("strError").GetString());
             JsonElement objCustomer = (await AppClient.GetJson(client, B + "getcustomerlst?strName=&strMobile=" + strMobile)).GetProperty("lstcustomer")[0];
             string strCustomerID = objCustomer.GetProperty("id").GetString();
 
@@ -33,17 +33,17 @@ namespace eBilling_Details.Tests
             int intOilStock = Stock(objProducts, "P1002"), intSoapStock = Stock(objProducts, "P1003");
             int intOilID = int.Parse((await AppClient.GetJson(client, B + "getProductlstfrmcode?prodcode=P1002")).GetProperty("ProdLST")[0].GetProperty("id").GetString());
 
-            await AppClient.GetJson(client, B + $"getProductdtls?customerID={strCustomerID}&prodid={intOilID}&qtydtls=2&orderid={strOrderID}");
-            JsonElement objCart = (await AppClient.GetJson(client, B + $"getProductdtls?customerID={strCustomerID}&prodid=3&qtydtls=1&orderid={strOrderID}")).GetProperty("ProdLST");
+            await AppClient.PostJson(client, B + $"getProductdtls?customerID={strCustomerID}&prodid={intOilID}&qtydtls=2&orderid={strOrderID}", null);
+            JsonElement objCart = (await AppClient.PostJson(client, B + $"getProductdtls?customerID={strCustomerID}&prodid=3&qtydtls=1&orderid={strOrderID}", null)).GetProperty("ProdLST");
             Assert.Equal(2, objCart.GetArrayLength());
             Assert.Equal(336.00m, objCart[0].GetProperty("Amount").GetDecimal());
             Assert.Equal(16.00m, objCart[0].GetProperty("CGST").GetDecimal() + objCart[0].GetProperty("SGST").GetDecimal());
-            objCart = (await AppClient.GetJson(client, B + $"removeProductfromcartdtls?prodid=3&qtydtls=1&orderid={strOrderID}")).GetProperty("ProdLST");
+            objCart = (await AppClient.PostJson(client, B + $"removeProductfromcartdtls?prodid=3&qtydtls=1&orderid={strOrderID}", null)).GetProperty("ProdLST");
             Assert.Equal("P1002", Assert.Single(objCart.EnumerateArray()).GetProperty("prodcode").GetString());
 
-            JsonElement objWrong = (await AppClient.GetJson(client, B + $"applycuponcodedtls?strcupondtls=OLD10&strorderid={strOrderID}")).GetProperty("objcupon");
+            JsonElement objWrong = (await AppClient.PostJson(client, B + $"applycuponcodedtls?strcupondtls=OLD10&strorderid={strOrderID}", null)).GetProperty("objcupon");
             Assert.False(string.IsNullOrEmpty(objWrong.GetProperty("errormsgdetails").GetString()));
-            JsonElement objGood = (await AppClient.GetJson(client, B + $"applycuponcodedtls?strcupondtls=SAVE50&strorderid={strOrderID}")).GetProperty("objcupon");
+            JsonElement objGood = (await AppClient.PostJson(client, B + $"applycuponcodedtls?strcupondtls=SAVE50&strorderid={strOrderID}", null)).GetProperty("objcupon");
             Assert.Equal(50, objGood.GetProperty("discountamount").GetInt32());
             Assert.Equal(20, objGood.GetProperty("cashbackamount").GetInt32());
 
@@ -66,7 +66,7 @@ namespace eBilling_Details.Tests
         public async Task AddingCustomerNeedsNameAndMobile()
         {
             HttpClient client = await AppClient.LoggedIn(factory, "cashier");
-            Assert.Equal("Error", (await AppClient.GetJson(client, B + "addcustomerlst?strName=Nameonly&strMobile=")).GetProperty("strError").GetString());
+            Assert.Equal("Error", (await AppClient.PostJson(client, B + "addcustomerlst?strName=Nameonly&strMobile=", null)).GetProperty("strError").GetString());
             Assert.Empty((await AppClient.GetJson(client, B + "getcustomerlst?strName=Nameonly&strMobile=")).GetProperty("lstcustomer").EnumerateArray());
         }
 
@@ -74,7 +74,7 @@ namespace eBilling_Details.Tests
         public async Task SavedOrderIsReadBackWithItsCoupon()
         {
             HttpClient client = await AppClient.LoggedIn(factory, "admin");
-            await AppClient.GetJson(client, B + "applycuponcodedtls?strcupondtls=SAVE50&strorderid=1001");
+            await AppClient.PostJson(client, B + "applycuponcodedtls?strcupondtls=SAVE50&strorderid=1001", null);
             JsonElement objSaved = await AppClient.GetJson(client, B + "getSavedOrderdtls?orderid=1001");
             Assert.Equal(2, objSaved.GetProperty("ProdLST").GetArrayLength());
             Assert.Equal("SAVE50", objSaved.GetProperty("objcupon").GetProperty("cupondtls").GetString());

@@ -45,7 +45,7 @@ namespace eBilling_Details.Tests
             HttpClient client = await AppClient.LoggedIn(factory, "admin");
             JsonElement objList = (await AppClient.PostJson(client, C + "insertcustomeraddressdtls", Address("1", "", "Villa 9", "No"))).GetProperty("objResultSet");
             string strNewID = objList.EnumerateArray().Last().GetProperty("addressid").GetString();
-            objList = (await AppClient.GetJson(client, C + $"customeraddSetDefault?intAddressID={strNewID}&strCustomerID=1")).GetProperty("objResultSet");
+            objList = (await AppClient.PostJson(client, C + $"customeraddSetDefault?intAddressID={strNewID}&strCustomerID=1", null)).GetProperty("objResultSet");
             Assert.Equal(new[] { strNewID }, objList.EnumerateArray().Where(a => a.GetProperty("custisdefault").GetString() == "Yes").Select(a => a.GetProperty("addressid").GetString()));
             JsonElement objOrder = await AppClient.GetJson(client, "/CommonPages/Order/pageLoadProcessOrderdtls?struripath=/CommonPages/Order/ProcessOrder/1001");
             Assert.Contains("Villa 9", objOrder.GetProperty("OrderDtlsList").GetProperty("CustomerDetails").GetProperty("DefaultAddress").GetString());

@@ -22,12 +22,13 @@ namespace eBilling_Details.Tests
         }
 
         [Theory]
-        [InlineData("nobody", "Invalid user name")]
-        [InlineData("olduser", "not active")]
-        public async Task UnknownOrInactiveUserStaysOnTheForm(string strUserName, string strMessage)
+        [InlineData("nobody", null, "Invalid user name or password")]
+        [InlineData("cashier", "admin123", "Invalid user name or password")]
+        [InlineData("olduser", null, "not active")]
+        public async Task UnknownOrInactiveUserStaysOnTheForm(string strUserName, string strPassword, string strMessage)
         {
             HttpClient client = AppClient.NewClient(factory);
-            HttpResponseMessage response = await AppClient.Login(client, strUserName);
+            HttpResponseMessage response = await AppClient.Login(client, strUserName, strPassword);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains(strMessage, await response.Content.ReadAsStringAsync());
             Assert.Equal("/Home", (await client.GetAsync("/CommonPages/Order")).Headers.Location.OriginalString);
@@ -36,11 +37,23 @@ namespace eBilling_Details.Tests
         [Theory]
         [InlineData("/CommonPages/Order")]
         [InlineData("/Cashier/Home")]
+        [InlineData("/CommonPages/Invoice")]
         public async Task PageWithoutSessionGoesToLogin(string strPage)
         {
             HttpResponseMessage response = await AppClient.NewClient(factory).GetAsync(strPage);
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.Equal("/Home", response.Headers.Location.OriginalString);
+        }
+
+        [Theory]
+        [InlineData("/CommonPages/Billing/generateinvoicedtls")]
+        [InlineData("/CommonPages/Order/removeorderdtls?orderiddtls=1001&intorderstatusid=1")]
+        [InlineData("/CommonPages/Customer/insertcustomeraddressdtls")]
+        [InlineData("/CommonPages/Invoice/pageLoadDetailsInvoiceList")]
+        public async Task DataWithoutSessionIsRefused(string strUrl)
+        {
+            HttpResponseMessage response = await AppClient.NewClient(factory).PostAsync(strUrl, new StringContent("{}", System.Text.Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
         }
     }
 }

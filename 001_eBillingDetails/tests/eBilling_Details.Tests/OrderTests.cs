@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -47,7 +48,8 @@ namespace eBilling_Details.Tests
         {
             HttpClient client = await AppClient.LoggedIn(factory, "admin");
             int intNew = int.Parse((await AppClient.GetJson(client, O + "pageLoadgetCountdtls")).GetProperty("Countdtls").GetProperty("neworder").GetString());
-            JsonElement objResult = await AppClient.GetJson(client, O + "removeorderdtls?orderiddtls=1002&intorderstatusid=1");
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await client.GetAsync(O + "removeorderdtls?orderiddtls=1002&intorderstatusid=1")).StatusCode);
+            JsonElement objResult = await AppClient.PostJson(client, O + "removeorderdtls?orderiddtls=1002&intorderstatusid=1", null);
             Assert.DoesNotContain("1002", OrderIDs(objResult));
             Assert.Equal((intNew - 1).ToString(), (await AppClient.GetJson(client, O + "pageLoadgetCountdtls")).GetProperty("Countdtls").GetProperty("neworder").GetString());
         }

@@ -28,7 +28,7 @@ app.controller('BillingCtrl', function ($scope, $http) {
     };
 
     $scope.addCustomer = function () {
-        $http.get('/CommonPages/Billing/addcustomerlst', { params: $scope.objsearch }).then(function (res) {
+        $http.post('/CommonPages/Billing/addcustomerlst', null, { params: $scope.objsearch }).then(function (res) {
             if (res.data.strError === 'Done') {
                 $scope.strMessage = 'Customer added';
                 $scope.searchCustomer();
@@ -56,7 +56,7 @@ app.controller('BillingCtrl', function ($scope, $http) {
     };
 
     $scope.addProduct = function (objP) {
-        $http.get('/CommonPages/Billing/getProductdtls', { params: { customerID: $scope.objcustomer.id, prodid: objP.id, qtydtls: objP.Qty, orderid: $scope.strOrderID } }).then(function (res) {
+        $http.post('/CommonPages/Billing/getProductdtls', null, { params: { customerID: $scope.objcustomer.id, prodid: objP.id, qtydtls: objP.Qty, orderid: $scope.strOrderID } }).then(function (res) {
             $scope.strMessage = res.data.strError === 'Done' ? '' : res.data.strError;
             $scope.cartlst = res.data.ProdLST || [];
             objP.PseudoStock -= objP.Qty;
@@ -64,13 +64,13 @@ app.controller('BillingCtrl', function ($scope, $http) {
     };
 
     $scope.removeProduct = function (objP) {
-        $http.get('/CommonPages/Billing/removeProductfromcartdtls', { params: { prodid: objP.id, qtydtls: objP.Qty, orderid: $scope.strOrderID } }).then(function (res) {
+        $http.post('/CommonPages/Billing/removeProductfromcartdtls', null, { params: { prodid: objP.id, qtydtls: objP.Qty, orderid: $scope.strOrderID } }).then(function (res) {
             $scope.cartlst = res.data.ProdLST || [];
         });
     };
 
     $scope.applyCupon = function () {
-        $http.get('/CommonPages/Billing/applycuponcodedtls', { params: { strcupondtls: $scope.strcupondtls || '', strorderid: $scope.strOrderID } }).then(function (res) {
+        $http.post('/CommonPages/Billing/applycuponcodedtls', null, { params: { strcupondtls: $scope.strcupondtls || '', strorderid: $scope.strOrderID } }).then(function (res) {
             $scope.objcupon = res.data.objcupon || {};
             $scope.cartlst = res.data.lst || [];
         });

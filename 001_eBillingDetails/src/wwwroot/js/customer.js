@@ -40,7 +40,7 @@ app.controller('CustomerCtrl', function ($scope, $http) {
     };
 
     $scope.makeDefaultClick = function (objP) {
-        $http.get('/CommonPages/Customer/customeraddSetDefault', { params: { intAddressID: objP.addressid, strCustomerID: objP.customerid } }).then(function (res) {
+        $http.post('/CommonPages/Customer/customeraddSetDefault', null, { params: { intAddressID: objP.addressid, strCustomerID: objP.customerid } }).then(function (res) {
             $scope.objcustomeraddlst = res.data.objResultSet || [];
         });
     };

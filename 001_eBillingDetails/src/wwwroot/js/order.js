@@ -34,7 +34,7 @@ app.controller('OrderListCtrl', function ($scope, $http, $filter) {
 
     $scope.removeOrder = function (objO) {
         if (!window.confirm('Remove order ' + objO.order_id + '?')) return;
-        $http.get('/CommonPages/Order/removeorderdtls', { params: { orderiddtls: objO.order_id, intorderstatusid: $scope.intorderstatusid || 0 } }).then(function (res) {
+        $http.post('/CommonPages/Order/removeorderdtls', null, { params: { orderiddtls: objO.order_id, intorderstatusid: $scope.intorderstatusid || 0 } }).then(function (res) {
             $scope.Orderlist = $scope.intorderstatusid ? (res.data.Orderlist || []) : $scope.Orderlist.filter(function (objL) { return objL !== objO; });
             $scope.loadCounts();
         });

@@ -51,8 +51,11 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             return View();
         }
 
+        [HttpPost]
         public ActionResult applycuponcodedtls(string strcupondtls, string strorderid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             string strError = "Error";
             CuponAmountDTLS objcupon = new CuponAmountDTLS();
@@ -89,8 +92,11 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             };
             return Ok(res);
         }
+        [HttpPost]
         public  ActionResult addcustomerlst(string strName, string strMobile)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             string strError = "Error";
             if (strName == null) strName = string.Empty;
             if (strMobile == null) strMobile = string.Empty;
@@ -129,6 +135,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public ActionResult getcustomerlst(string strName, string strMobile)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             string strError = "1";
             List<object> lstcustomer=new List<object>() ;
            try
@@ -164,6 +172,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult getProductlst(int customerID)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             List<object> ProdLST = new List<object>();
             List<object> CustomerDtlsLst = new List<object>();
@@ -207,6 +217,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public ActionResult getProductlstfrmcode(string prodcode)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             List<object> ProdLST = new List<object>();
             string strError = "Error";
@@ -241,8 +253,11 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
 
 
+        [HttpPost]
         public ActionResult getProductdtls(long customerID, int prodid,int qtydtls,long orderid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             List<ProductAddCardEL> ProdLST = new List<ProductAddCardEL>();
             string strError = "Error";
@@ -277,8 +292,11 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             return Ok(res);
         }
 
+        [HttpPost]
         public ActionResult removeProductfromcartdtls(int prodid, int qtydtls, long orderid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             List<ProductAddCardEL> ProdLST = new List<ProductAddCardEL>();
             string strError = "Error";
@@ -316,6 +334,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         [HttpPost]
         public ActionResult generateinvoicedtls([FromBody] PaymentPath objpayment)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             string strError = "Error";
             //processing
             try
@@ -347,6 +367,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult getSavedOrderdtls(long orderid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             List<ProductAddCardEL> ProdLST = new List<ProductAddCardEL>();
             CuponAmountDTLS objcupon = new CuponAmountDTLS();
@@ -386,6 +408,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult getInvoiceDetails(string struripath)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             string strError = string.Empty;
             List<object> lstInvoiceDetails = new List<object>();
             List<object> lstProductDetails = new List<object>();

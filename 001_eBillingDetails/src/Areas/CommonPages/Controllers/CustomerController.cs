@@ -32,6 +32,10 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public ActionResult pageLoadupdateMembershipDetails()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            {
+                return Unauthorized();
+            }
             string strStatus = string.Empty;
             List<dynamic> objResultSet = new List<dynamic>();
 
@@ -57,6 +61,10 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         [HttpPost]
         public ActionResult insertcustomeraddressdtls([FromBody]CustomerAddress objCustomerAdd)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            {
+                return Unauthorized();
+            }
             List<dynamic> objResultSet = new List<dynamic>();
             string strStatus = "Error";
 
@@ -83,6 +91,10 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult pageLoadCustomerDetails(long intCustomerID)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            {
+                return Unauthorized();
+            }
             string strStatus = string.Empty;
             List<dynamic> objResultSet = new List<dynamic>();
 
@@ -106,8 +118,13 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             return Ok(response);
         }
 
+        [HttpPost]
         public ActionResult customeraddSetDefault(long intAddressID,long strCustomerID)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            {
+                return Unauthorized();
+            }
             string strStatus = string.Empty;
             List<dynamic> objResultSet = new List<dynamic>();
 

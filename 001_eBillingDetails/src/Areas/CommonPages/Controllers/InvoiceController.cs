@@ -22,10 +22,14 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public IActionResult Index()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Redirect("/Home"); }
             return View();
         }
         public ActionResult pageLoadDetailsInvoiceList()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+            { return Unauthorized(); }
             //initial setup
             string strError = string.Empty;
             List<object> lstownallow = new List<object>();

@@ -50,6 +50,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult pageLoadgetCountdtls()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             try
@@ -76,6 +78,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public ActionResult getOrderDetails(string struripath)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             List<object> prodList = new List<object>();
@@ -106,6 +110,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult pageLoadOrderlst()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objOrList = new List<object>();
             try
@@ -132,6 +138,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult pageLoadDelivaryDetails()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             try
@@ -158,6 +166,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult pageLoadDelivaryBoyDetails()
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             try
@@ -184,6 +194,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public ActionResult populateorderlist(int intorderstatusid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             try
@@ -208,8 +220,11 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             return Ok(result);
         }
 
+        [HttpPost]
         public ActionResult removeorderdtls(long orderiddtls, int intorderstatusid)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             try
@@ -235,6 +250,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         }
         public ActionResult pageLoadProcessOrderdtls(string struripath)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             string response = string.Empty;
             List<object> objList = new List<object>();
             List<object> objstatus = new List<object>();
@@ -268,6 +285,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         [HttpPost]
         public ActionResult populatesearchorderlist([FromBody] OrderSearch objorders)
         {
+            if (HttpContext.Session.GetString("UserID") == null)
+                return Unauthorized();
             List<object> objList = new List<object>();
             string response = "Error";
             try
