@@ -109,12 +109,12 @@ namespace eBilling_Details.Models
 
         public List<dynamic> getCustomerAddressList(string strCustomerID)
         {
-            List<dynamic> lstProjects = new List<dynamic>();
+            List<dynamic> lstResult = new List<dynamic>();
             try
             {
                 foreach (DataRow dr in getAddressTable(strCustomerID, false).Rows)
                 {
-                    lstProjects.Add(new
+                    lstResult.Add(new
                     {
                         addressid = dr["id"].ToString(),
                         customerid = dr["customer_id"].ToString(),
@@ -132,7 +132,7 @@ namespace eBilling_Details.Models
                         addressdtls = getAddressDetails(dr)
                     });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -177,12 +177,12 @@ namespace eBilling_Details.Models
 
         private List<object> getCustomerRows(DataTable dt)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             foreach (DataRow dr in dt.Rows)
             {
-                lstProjects.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
+                lstResult.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
             }
-            return lstProjects;
+            return lstResult;
         }
 
         private DataTable getAddressTable(string strCustomerID, bool blnDefaultOnly)

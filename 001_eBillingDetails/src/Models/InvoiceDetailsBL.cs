@@ -28,7 +28,7 @@ namespace eBilling_Details.Models
 
         private List<object> getInvoicelst(string strCondition, int intUserID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select w.order_id,w.invoice_no,w.invoice_date,c.name,c.mobile,w.InvoiceAmount,a.fname";
@@ -42,7 +42,7 @@ namespace eBilling_Details.Models
                 }
                 foreach (DataRow dr in dt.Rows)
                 {
-                    lstProjects.Add(new
+                    lstResult.Add(new
                     {
                         order_id = dr["order_id"].ToString(),
                         invoice_no = dr["invoice_no"].ToString(),
@@ -53,7 +53,7 @@ namespace eBilling_Details.Models
                         billedby = dr["fname"].ToString()
                     });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -64,14 +64,14 @@ namespace eBilling_Details.Models
 
         public List<object> getInvoiceDetailsFromOrderID(string strOrderID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select w.*,c.name,c.mobile,a.fname from weldalia_weborder w join weldalia_customer c on c.id = w.customer_id";
                 strQuery += " left join weldalia_admin a on a.id = w.invoice_by where w.order_id = @strOrderID and w.invoice_no is not null";
                 foreach (DataRow dr in getOrderTable(strQuery, strOrderID).Rows)
                 {
-                    lstProjects.Add(new
+                    lstResult.Add(new
                     {
                         order_id = dr["order_id"].ToString(),
                         invoice_no = dr["invoice_no"].ToString(),
@@ -91,7 +91,7 @@ namespace eBilling_Details.Models
                         billedby = dr["fname"].ToString()
                     });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -102,14 +102,14 @@ namespace eBilling_Details.Models
 
         public List<object> getProductListFromOrderID(string strOrderID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select p.ProductName,p.HsnCode,p.ProductCode,d.qty,d.net_amount";
                 strQuery += " from weldalia_weborder_details d join weldalia_productdb p on p.id = d.product_id where d.order_id = @strOrderID order by d.id";
                 foreach (DataRow dr in getOrderTable(strQuery, strOrderID).Rows)
                 {
-                    lstProjects.Add(new
+                    lstResult.Add(new
                     {
                         ProductName = dr["ProductName"].ToString(),
                         HsnCode = dr["HsnCode"].ToString(),
@@ -119,7 +119,7 @@ namespace eBilling_Details.Models
                         net_amount = dr["net_amount"].ToString()
                     });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {

@@ -18,15 +18,15 @@ namespace eBilling_Details.Models
 
         public List<dynamic> getMemberShipList()
         {
-            List<dynamic> lstProjects = new List<dynamic>();
+            List<dynamic> lstResult = new List<dynamic>();
             try
             {
                 strQuery = "select id,plan_name,plan_amount,validity_days,plan_details from weldalia_membership order by plan_amount";
                 foreach (DataRow dr in getTable(strQuery, null).Rows)
                 {
-                    lstProjects.Add(new { id = dr["id"].ToString(), plan_name = dr["plan_name"].ToString(), plan_amount = dr["plan_amount"].ToString(), validity_days = dr["validity_days"].ToString(), plan_details = dr["plan_details"].ToString() });
+                    lstResult.Add(new { id = dr["id"].ToString(), plan_name = dr["plan_name"].ToString(), plan_amount = dr["plan_amount"].ToString(), validity_days = dr["validity_days"].ToString(), plan_details = dr["plan_details"].ToString() });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -37,15 +37,15 @@ namespace eBilling_Details.Models
 
         public List<object> getOrderStatusList(int intListID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select id,status_name from weldalia_orderstatus where status_group >= @ListID order by id";
                 foreach (DataRow dr in getTable(strQuery, intListID).Rows)
                 {
-                    lstProjects.Add(new { id = dr["id"].ToString(), status_name = dr["status_name"].ToString() });
+                    lstResult.Add(new { id = dr["id"].ToString(), status_name = dr["status_name"].ToString() });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -56,15 +56,15 @@ namespace eBilling_Details.Models
 
         public List<object> getDelivarySlotList()
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select id,slot_name from weldalia_delivery_slot order by id";
                 foreach (DataRow dr in getTable(strQuery, null).Rows)
                 {
-                    lstProjects.Add(new { id = dr["id"].ToString(), slot_name = dr["slot_name"].ToString() });
+                    lstResult.Add(new { id = dr["id"].ToString(), slot_name = dr["slot_name"].ToString() });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {
@@ -75,15 +75,15 @@ namespace eBilling_Details.Models
 
         public List<object> getDelivaryBoyList()
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select id,name,mobile from weldalia_delivery_boy order by name";
                 foreach (DataRow dr in getTable(strQuery, null).Rows)
                 {
-                    lstProjects.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
+                    lstResult.Add(new { id = dr["id"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString() });
                 }
-                return lstProjects;
+                return lstResult;
             }
             catch (Exception ex)
             {

@@ -20,7 +20,7 @@ namespace eBilling_Details.Models
 
         public List<object> getOrderListFromStatusID(int intStatusID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -38,12 +38,12 @@ namespace eBilling_Details.Models
                     foreach (DataRow dr in dt.Rows)
                     {
                         var dataObjs = new { order_id = dr["order_id"].ToString(), customer_id = dr["customer_id"].ToString(), payment_name = dr["payment_name"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString(), NetAmount = dr["NetAmount"].ToString(), updated_at = Convert.ToDateTime(dr["updated_at"]).ToString("dd/MM/yy hh:mm:ss tt"), created_at = Convert.ToDateTime(dr["created_at"]).ToString("dd/MM/yy hh:mm:ss tt") };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
                     }
                 }
 
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -56,7 +56,7 @@ namespace eBilling_Details.Models
 
         public List<object> getOrderCountDownDetails()
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -73,13 +73,13 @@ namespace eBilling_Details.Models
                     foreach (DataRow dr in dt.Rows)
                     {
                         var dataObjs = new { neworder = dr["neworder"].ToString(), processorder = dr["processorder"].ToString(), dispatchorder = dr["dispatchorder"].ToString(), deliveredorder = dr["deliveredorder"].ToString() };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
                     }
                 }
 
 
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -90,9 +90,9 @@ namespace eBilling_Details.Models
             }
         }
 
-        public List<object> getOrderListFromStatusID(OrderSearch objSearch)
+        public List<object> getSearchOrderList(OrderSearch objSearch)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -115,12 +115,12 @@ namespace eBilling_Details.Models
                     foreach (DataRow dr in dt.Rows)
                     {
                         var dataObjs = new { order_id = dr["order_id"].ToString(), customer_id = dr["customer_id"].ToString(), payment_name = dr["payment_name"].ToString(), name = dr["name"].ToString(), mobile = dr["mobile"].ToString(), NetAmount = dr["NetAmount"].ToString(), updated_at = Convert.ToDateTime(dr["updated_at"]).ToString("dd/MM/yy hh:mm:ss tt"), created_at = Convert.ToDateTime(dr["created_at"]).ToString("dd/MM/yy hh:mm:ss tt") };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
 
                     }
                 }
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -250,7 +250,7 @@ namespace eBilling_Details.Models
 
         public List<object> getProductListFromOrderID(string strOrderID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
                 strQuery = "select t2.ProductName,HsnCode,ProductCode,qty,net_amount from weldalia_weborder_details t1, weldalia_productdb t2";
@@ -277,12 +277,12 @@ namespace eBilling_Details.Models
                             qty = dr["qty"].ToString(),
                             rate = Math.Round(Convert.ToDecimal(dr["net_amount"]) / Convert.ToInt32(dr["qty"]), 2)
                         };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
 
                     }
                 }
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -295,7 +295,7 @@ namespace eBilling_Details.Models
 
         public List<object> getOrderDetailsFromOrderID(string strOrderID)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -328,12 +328,12 @@ namespace eBilling_Details.Models
                             CustomerDetails = getCustomerDetails(dr),
                             order_date = Convert.ToDateTime(dr["created_at"]).ToString("dd-MM-yy hh:mm:ss tt")
                         };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
 
                     }
                 }
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -354,7 +354,7 @@ namespace eBilling_Details.Models
 
         public List<object> getProductListFromOrderID(string strOrderID, out OrderTotalVal objOrderTotal)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             OrderTotalVal objOrderValue = new OrderTotalVal();
             try
             {
@@ -386,7 +386,7 @@ namespace eBilling_Details.Models
                             SgstAmount = dr["SgstAmount"].ToString(),
                             rate = Math.Round(Convert.ToDecimal(dr["net_amount"]) / Convert.ToInt32(dr["qty"]), 2)
                         };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
                         objOrderValue.qty += Convert.ToInt32(dr["qty"]);
                         objOrderValue.baseprice += Convert.ToDecimal(dr["BaseValue"]);
                         objOrderValue.cgstamt += Convert.ToDecimal(dr["CgstAmount"]);
@@ -403,7 +403,7 @@ namespace eBilling_Details.Models
                 
             }
             objOrderTotal = objOrderValue;
-            return lstProjects;
+            return lstResult;
         }
     }
 }

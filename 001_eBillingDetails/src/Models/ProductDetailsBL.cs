@@ -20,7 +20,7 @@ namespace eBilling_Details.Models
 
         private List<object> getProductlst(DataTable dt)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -51,12 +51,12 @@ namespace eBilling_Details.Models
                             Qty = 1,
                             Description = getProdDetails(dr)
                         };
-                        lstProjects.Add(dataObjs);
+                        lstResult.Add(dataObjs);
                     }
                 }
 
 
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -68,7 +68,7 @@ namespace eBilling_Details.Models
         }
         public List<object> getProductlst(string strProdCode)
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -81,8 +81,8 @@ namespace eBilling_Details.Models
 
                     dt = objprocExec.GetTable();
                 }
-                lstProjects= getProductlst(dt);
-                return lstProjects;
+                lstResult= getProductlst(dt);
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -95,7 +95,7 @@ namespace eBilling_Details.Models
         
         public List<object> getProductlst()
         {
-            List<object> lstProjects = new List<object>();
+            List<object> lstResult = new List<object>();
             try
             {
 
@@ -106,8 +106,8 @@ namespace eBilling_Details.Models
 
                     dt = objprocExec.GetTable();
                 }
-                lstProjects = getProductlst(dt);
-                return lstProjects;
+                lstResult = getProductlst(dt);
+                return lstResult;
 
             }
             catch (Exception ex)
@@ -120,24 +120,24 @@ namespace eBilling_Details.Models
 
         public string getProdDetails(DataRow dr)
         {
-            StringBuilder strdtlsdtls = new StringBuilder();
+            StringBuilder strProdDetails = new StringBuilder();
             if (!string.IsNullOrEmpty(dr["ProductName"].ToString()))
-                strdtlsdtls.Append("<b>Product:</b> " + dr["ProductName"].ToString() + "; <br>");
+                strProdDetails.Append("<b>Product:</b> " + dr["ProductName"].ToString() + "; <br>");
             if (!string.IsNullOrEmpty(dr["CategoryName"].ToString()))
-                strdtlsdtls.Append("<b>Cat:</b> " + dr["CategoryName"].ToString() + "; ");
+                strProdDetails.Append("<b>Cat:</b> " + dr["CategoryName"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["SubcategoryL1Name"].ToString()))
-                strdtlsdtls.Append("<b>Sub-Cat:</b> " + dr["SubcategoryL1Name"].ToString() + "; ");
+                strProdDetails.Append("<b>Sub-Cat:</b> " + dr["SubcategoryL1Name"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["BrandName"].ToString()))
-                strdtlsdtls.Append("<b>Brand:</b> " + dr["BrandName"].ToString() + "; ");
+                strProdDetails.Append("<b>Brand:</b> " + dr["BrandName"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["unit_name"].ToString()))
-                strdtlsdtls.Append("<b>Unit:</b> " + dr["unit_name"].ToString() + "; ");
+                strProdDetails.Append("<b>Unit:</b> " + dr["unit_name"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["packing_name"].ToString()))
-                strdtlsdtls.Append("<b>Pack:</b> " + dr["packing_name"].ToString() + "; ");
+                strProdDetails.Append("<b>Pack:</b> " + dr["packing_name"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["colourName"].ToString()))
-                strdtlsdtls.Append("<b>Color:</b> " + dr["colourName"].ToString() + "; ");
+                strProdDetails.Append("<b>Color:</b> " + dr["colourName"].ToString() + "; ");
             if (!string.IsNullOrEmpty(dr["IndividualLimit"].ToString()))
-                strdtlsdtls.Append("<b>Limit:</b> " + dr["IndividualLimit"].ToString() + "; ");
-            return strdtlsdtls.ToString();
+                strProdDetails.Append("<b>Limit:</b> " + dr["IndividualLimit"].ToString() + "; ");
+            return strProdDetails.ToString();
         }
 
         public bool AddProductToCartDetails(int prodid, long customerID, int qtydtls, long OrderID,int intUserID)
@@ -170,7 +170,7 @@ namespace eBilling_Details.Models
         public List<ProductAddCardEL> getProductDetails(long OrderID)
         {
 
-            List<ProductAddCardEL> lstProjects = new List<ProductAddCardEL>();
+            List<ProductAddCardEL> lstResult = new List<ProductAddCardEL>();
             try
             {
 
@@ -202,12 +202,12 @@ namespace eBilling_Details.Models
                             objProd.IGST = Convert.ToDecimal(dr["IgstAmount"]);
                             objProd.Amount = Convert.ToDecimal(dr["net_amount"]);
                            
-                            lstProjects.Add(objProd);
+                            lstResult.Add(objProd);
                         }
                         
                     }
                 }
-                return lstProjects;
+                return lstResult;
 
             }
             catch (Exception ex)

@@ -85,8 +85,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
                     strErrorFunctionName = "public JsonResult GetMenuList()",
                 });
             }
-            var response1 = new { strStatus, objResultSet };
-            return Ok(response1);
+            var response = new { strStatus, objResultSet };
+            return Ok(response);
         }
 
         public ActionResult pageLoadCustomerDetails(long intCustomerID)

@@ -116,9 +116,9 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             List<object> objOrList = new List<object>();
             try
             {
-                var objOrderDetails = new MiscellaneousBL(strDBConnection);
+                var objMiscBL = new MiscellaneousBL(strDBConnection);
 
-                objOrList = objOrderDetails.getOrderStatusList(1);
+                objOrList = objMiscBL.getOrderStatusList(1);
                 response = "Done";
             }
             catch (Exception ex)
@@ -172,9 +172,9 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             List<object> objList = new List<object>();
             try
             {
-                var objApiBL = new MiscellaneousBL(strDBConnection);
+                var objMiscBL = new MiscellaneousBL(strDBConnection);
 
-                objList = objApiBL.getDelivaryBoyList();
+                objList = objMiscBL.getDelivaryBoyList();
                 response = "Done";
             }
             catch (Exception ex)
@@ -200,9 +200,9 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             List<object> objList = new List<object>();
             try
             {
-                var objApiBL = new OrderDetailsBL(strDBConnection);
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
 
-                objList = objApiBL.getOrderListFromStatusID(intorderstatusid);
+                objList = objOrderDetails.getOrderListFromStatusID(intorderstatusid);
                 response = "Done";
             }
             catch (Exception ex)
@@ -229,9 +229,9 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             List<object> objList = new List<object>();
             try
             {
-                var objApiBL = new OrderDetailsBL(strDBConnection);
-                objApiBL.RemoveOrderDetailsFromOrderID(orderiddtls);
-                objList = objApiBL.getOrderListFromStatusID(intorderstatusid);
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
+                objOrderDetails.RemoveOrderDetailsFromOrderID(orderiddtls);
+                objList = objOrderDetails.getOrderListFromStatusID(intorderstatusid);
                 response = "Done";
             }
             catch (Exception ex)
@@ -291,9 +291,9 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             string response = "Error";
             try
             {
-                var objApiBL = new OrderDetailsBL(strDBConnection);
+                var objOrderDetails = new OrderDetailsBL(strDBConnection);
 
-                objList = objApiBL.getOrderListFromStatusID(objorders);
+                objList = objOrderDetails.getSearchOrderList(objorders);
                 response = "Done -  - "+objorders.custmobile + " - " + objorders.orderstatus;
             }
             catch (Exception ex)
