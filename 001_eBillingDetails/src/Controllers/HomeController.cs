@@ -14,8 +14,7 @@ namespace eBilling_Details.Controllers
 
         public HomeController(IOptions<AppCustomSettings> AppSet)
         {
-            AppCustomSettings appSettings = AppSet.Value;
-            strDBConnection = appSettings.DBConnectionStrings;
+            strDBConnection = AppSet.Value.DBConnectionStrings;
         }
 
         public IActionResult Index()
@@ -30,7 +29,7 @@ namespace eBilling_Details.Controllers
             try
             {
                 UserDetailsBL objUserBL = new UserDetailsBL(strDBConnection);
-                UserDetailsEL objUser = objUserBL.getUserLoginDetails(Convert.ToString(strUserName).Trim(), Convert.ToString(strPassword), HttpContext.Session.Id,
+                UserDetailsEL objUser = objUserBL.getUserLoginDetails(strUserName.Trim(), strPassword, HttpContext.Session.Id,
                     Convert.ToString(HttpContext.Connection.RemoteIpAddress), Convert.ToString(Request.Headers["X-Forwarded-For"]));
                 if (objUser == null)
                     strError = objUserBL.strErrorMessage;
@@ -49,7 +48,7 @@ namespace eBilling_Details.Controllers
             }
             catch (Exception ex)
             {
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorLogging objerrorlog = new ErrorLogging();
                 objerrorlog.insertErrorDetails(new ErrorDetails()
                 {

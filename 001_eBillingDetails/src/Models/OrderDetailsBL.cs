@@ -133,7 +133,6 @@ namespace eBilling_Details.Models
 
         public bool RemoveOrderDetailsFromOrderID(long orderiddtls)
         {
-            bool blnRtnval = false;
             try
             {
                 using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute("sp_remove_orderdetails", false, strConnectionString))
@@ -146,8 +145,7 @@ namespace eBilling_Details.Models
                     objprocExec.RunActionQuery();
 
                 }
-                blnRtnval = true;
-                return blnRtnval;
+                return true;
             }
             catch (Exception ex)
             {
@@ -232,7 +230,7 @@ namespace eBilling_Details.Models
                         ObjCupon.sucessmsgdetails = spltamoutdtls[0];
                         ObjCupon.cashbackamount = Convert.ToInt32(spltamoutdtls[1]);
                         ObjCupon.discountamount = Convert.ToInt32(spltamoutdtls[2]);
-                        ObjCupon.cupondtls = Convert.ToString(spltamoutdtls[3]);
+                        ObjCupon.cupondtls = spltamoutdtls[3];
 
 
                     }
@@ -311,7 +309,7 @@ namespace eBilling_Details.Models
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        OrderTotalVal objOrderTotal = new OrderTotalVal();
+                        OrderTotalVal objOrderTotal;
 
                         var dataObjs = new
                         {

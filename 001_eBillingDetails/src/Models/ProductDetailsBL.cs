@@ -68,7 +68,6 @@ namespace eBilling_Details.Models
         }
         public List<object> getProductlst(string strProdCode)
         {
-            List<object> lstResult = new List<object>();
             try
             {
 
@@ -81,8 +80,7 @@ namespace eBilling_Details.Models
 
                     dt = objprocExec.GetTable();
                 }
-                lstResult= getProductlst(dt);
-                return lstResult;
+                return getProductlst(dt);
 
             }
             catch (Exception ex)
@@ -95,7 +93,6 @@ namespace eBilling_Details.Models
         
         public List<object> getProductlst()
         {
-            List<object> lstResult = new List<object>();
             try
             {
 
@@ -106,8 +103,7 @@ namespace eBilling_Details.Models
 
                     dt = objprocExec.GetTable();
                 }
-                lstResult = getProductlst(dt);
-                return lstResult;
+                return getProductlst(dt);
 
             }
             catch (Exception ex)
@@ -142,7 +138,6 @@ namespace eBilling_Details.Models
 
         public bool AddProductToCartDetails(int prodid, long customerID, int qtydtls, long OrderID,int intUserID)
         {
-            bool blnRtnval = false;
             try
             {
                 using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute("sp_AddtoCart_OneProduct_main", false, strConnectionString))
@@ -156,8 +151,7 @@ namespace eBilling_Details.Models
                     objprocExec.RunActionQuery();
                     strErrorMessage += " Complete; " + objprocExec.strErrorMSG;
                 }
-                blnRtnval = true;
-                return blnRtnval;
+                return true;
             }
             catch (Exception ex)
             {
@@ -220,7 +214,6 @@ namespace eBilling_Details.Models
 
         public bool UpdatePsudoProductStock(int prodid, int qtydtls,long OrderID,int intRemoved)
         {
-            bool blnRtnval = false;
             try
             {
                 using (mySQLProcedureExecute objprocExec = new mySQLProcedureExecute("sp_UpdatePsudoProductStock", false, strConnectionString))
@@ -234,8 +227,7 @@ namespace eBilling_Details.Models
                     objprocExec.RunActionQuery();
 
                 }
-                blnRtnval = true;
-                return blnRtnval;
+                return true;
             }
             catch (Exception ex)
             {
@@ -247,7 +239,6 @@ namespace eBilling_Details.Models
 
         public bool GenerateInvoiceDetails(PaymentPath objPayment,int UserID)
         {
-            bool blnRtnval = false;
             try
             {
 
@@ -264,8 +255,7 @@ namespace eBilling_Details.Models
                     objprocExec.RunActionQuery();
 
                 }
-                blnRtnval = true;
-                return blnRtnval;
+                return true;
             }
             catch (Exception ex)
             {

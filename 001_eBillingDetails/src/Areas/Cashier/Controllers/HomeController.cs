@@ -20,7 +20,7 @@ namespace eBilling_Details.Areas.Cashier.Controllers
             if (HttpContext.Session.GetString("UserID") == null)
                 return Redirect("/Home");
 
-            if (HttpContext.Session.GetString("Role").ToString() != "3")
+            if (HttpContext.Session.GetString("Role") != "3")
                 return Redirect("/Home/Unauthorized");
 
             ViewData["NameDTLS"] = HttpContext.Session.GetString("Name");

@@ -12,16 +12,14 @@ namespace eBilling_Details.Areas.Cashier.Controllers
 
         public InvoiceController(IOptions<AppCustomSettings> AppSet)
         {
-            AppCustomSettings appSettings = AppSet.Value;
-
-            strDBConnection = appSettings.DBConnectionStrings;
+            strDBConnection = AppSet.Value.DBConnectionStrings;
         }
         public IActionResult Index()
         {
             if (HttpContext.Session.GetString("UserID") == null)
                 return Redirect("/Home");
 
-            if (HttpContext.Session.GetString("Role").ToString() != "3")
+            if (HttpContext.Session.GetString("Role") != "3")
                 return Redirect("/Home/Unauthorized");
 
             ViewData["NameDTLS"] = HttpContext.Session.GetString("Name");

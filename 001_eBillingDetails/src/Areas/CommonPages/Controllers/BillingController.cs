@@ -17,8 +17,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public BillingController(IOptions<AppCustomSettings> AppSet)
         {
-            AppCustomSettings appCustom = AppSet.Value;
-            strDBConnection = appCustom.DBConnectionStrings;
+            strDBConnection = AppSet.Value.DBConnectionStrings;
         }
         public IActionResult PrintInvoice()
         {
@@ -73,7 +72,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -100,8 +99,8 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             string strError = "Error";
             if (strName == null) strName = string.Empty;
             if (strMobile == null) strMobile = string.Empty;
-            string strFullName = Convert.ToString(strName).Trim();
-            string strMobileNumber = Convert.ToString(strMobile).Trim();
+            string strFullName = strName.Trim();
+            string strMobileNumber = strMobile.Trim();
 
             if(string.IsNullOrEmpty(strFullName.Trim()) == false && string.IsNullOrEmpty(strMobileNumber.Trim())==false)
             {
@@ -115,7 +114,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
                 }
                 catch (Exception ex)
                 {
-                    strError = ex.Message.ToString();
+                    strError = ex.Message;
                     ErrorDetails objerr = new ErrorDetails()
                     {
                         dtErrorTime = DateTime.Now,
@@ -143,15 +142,15 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             {
                 if (strName == null) strName = string.Empty;
                 if (strMobile == null) strMobile = string.Empty;
-                string strFullName = Convert.ToString(strName).Trim();
-                string strMobileNumber = Convert.ToString(strMobile).Trim();
+                string strFullName = strName.Trim();
+                string strMobileNumber = strMobile.Trim();
                 CustomerDetailsBL custbl = new CustomerDetailsBL(strDBConnection);
                 lstcustomer = custbl.getCustomerlst(strFullName.Trim(), strMobileNumber.Trim());
                 strError = "Done";
             }
             catch (Exception ex)
             {
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -194,7 +193,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -232,7 +231,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -272,7 +271,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -311,7 +310,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -347,7 +346,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -385,7 +384,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             catch (Exception ex)
             {
                 //error update
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -423,7 +422,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,

@@ -16,8 +16,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
         private readonly string strDBConnection;
         public CustomerController(IOptions<AppCustomSettings> AppSet)
         {
-            var appSettings = AppSet.Value;
-            this.strDBConnection = appSettings.DBConnectionStrings;
+            this.strDBConnection = AppSet.Value.DBConnectionStrings;
 
         }
         public IActionResult Index()
@@ -47,7 +46,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strStatus = ex.Message.ToString();
+                strStatus = ex.Message;
                 new ErrorLogging().insertErrorDetails(new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -77,7 +76,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strStatus = ex.Message.ToString();
+                strStatus = ex.Message;
                 new ErrorLogging().insertErrorDetails(new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -106,7 +105,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strStatus = ex.Message.ToString();
+                strStatus = ex.Message;
                 new ErrorLogging().insertErrorDetails(new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,
@@ -137,7 +136,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strStatus = ex.Message.ToString();
+                strStatus = ex.Message;
                 new ErrorLogging().insertErrorDetails(new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,

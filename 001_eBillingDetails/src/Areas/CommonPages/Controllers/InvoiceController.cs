@@ -17,8 +17,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public InvoiceController(IOptions<AppCustomSettings> AppSet)
         {
-            AppCustomSettings appCustom = AppSet.Value;
-            strDBConnection = appCustom.DBConnectionStrings;
+            strDBConnection = AppSet.Value.DBConnectionStrings;
         }
         public IActionResult Index()
         {
@@ -44,7 +43,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                strError = ex.Message.ToString();
+                strError = ex.Message;
                 ErrorDetails objerr = new ErrorDetails()
                 {
                     dtErrorTime = DateTime.Now,

@@ -15,9 +15,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
 
         public OrderController(IOptions<AppCustomSettings> AppSet)
         {
-            AppCustomSettings appSettings = AppSet.Value;
-
-            strDBConnection = appSettings.DBConnectionStrings;
+            strDBConnection = AppSet.Value.DBConnectionStrings;
         }
         public IActionResult Index()
         {
@@ -64,7 +62,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -95,7 +93,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -123,7 +121,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -151,7 +149,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -179,7 +177,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -207,7 +205,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -236,7 +234,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -268,7 +266,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
@@ -298,7 +296,7 @@ namespace eBilling_Details.Areas.CommonPages.Controllers
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 ErrorLogging objErrorLogging = new ErrorLogging();
                 objErrorLogging.insertErrorDetails(new ErrorDetails()
                 {
